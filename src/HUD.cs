@@ -202,4 +202,39 @@ public partial class HUD : MonoBehaviour
       }
       
    }
+   
+       /// <summary>
+       /// Scales the 1024 by 768 layout to the screen as NewGUI does, lays the panel along the
+       /// layout's bottom edge and places the minimap in it.
+       /// </summary>
+   void ResetUIScale()
+   {
+      if(Screen.width < 1024)
+      {
+         uiScale = Screen.width / 1024f;
+         guiMatrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, Vector3.one * uiScale);    
+      }
+      else
+      {
+         uiScale = 1;
+         Vector3 pos = new Vector3((Screen.width - 1024f) * 0.5f, (Screen.height - 768f) * 0.5f, 0);
+         guiMatrix = Matrix4x4.TRS(pos, Quaternion.identity, Vector3.one);
+      }
+      
+      // Without a fixed height in the style, the panel is as tall as the lowest bar needs, and at
+      // least 31 for the 30-high music and disconnect buttons at y 1.
+      float height = background != null ? background.fixedHeight : 0;
+      if(height <= 0)
+      {
+         height = 31;
+         foreach(ProgressBar bar in new ProgressBar[] {healthBar, sprintBar, reloadBar})
+         {
+            height = Mathf.Max(height, bar.position.y + bar.position.height);
+         }
+      }
+      backgroundRectangle = new Rect(0, 768 - height, 1024, height);
+      
+      if(minimap != null)
+         minimap.SetPosition(backgroundRectangle);
+   }
 }

@@ -69,4 +69,25 @@ public class Minimap
          GUI.DrawTexture(rect, indicator);
       }
    }
+
+       /// <summary>
+       /// Places the minimap at the bottom centre of the HUD panel, as tall as the panel, sizes
+       /// the icons to it and looks up the islands to plot.
+       /// </summary>
+       /// <param name="panel">The HUD panel's rect in the 1024 by 768 layout.</param>
+   public void SetPosition(Rect panel)
+   {
+      float side = panel.height;
+      rect = new Rect(panel.x + (panel.width - side) * 0.5f, panel.y + panel.height - side, side, side);
+      center = new Vector2(side * 0.5f, side * 0.5f);
+      size = side / 8;
+      halfSize = size * 0.5f;
+      
+      GameObject[] islands = GameObject.FindGameObjectsWithTag("Island");
+      islandPositions = new Vector3[islands.Length];
+      for(int i = 0; i < islands.Length; i++)
+      {
+         islandPositions[i] = islands[i].transform.position;
+      }
+   }
 }

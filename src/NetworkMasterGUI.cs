@@ -155,6 +155,8 @@ public class NetworkMasterGUI : MonoBehaviour
 
 		}
 		
+		FramesPerSecond();
+		
 		GUILayout.Space(20);
 		GUILayout.EndVertical();
 		GUILayout.Space(20);

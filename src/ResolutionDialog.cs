@@ -92,6 +92,10 @@ public class ResolutionDialog : MonoBehaviour
          Application.LoadLevel(Application.loadedLevel + 1);
       }
       GUILayout.Space(20);
-      GUILayout.Button("Play in Pop up", GUILayout.Height(45));
+      if(GUILayout.Button("Play in Pop up", GUILayout.Height(45)))
+      {
+         PlayerPrefs.SetInt("SelectedResolution", selected);
+         Application.LoadLevel(Application.loadedLevel + 1);
+      }
    }
 }

@@ -1,0 +1,33 @@
+/*
+ * Paints a ship from four saved indices: hull, decal and detail colours from palette on the child
+ * renderers Hull, Decal and Detail, and a picture from sails on the child Sail. Indices outside a
+ * list wrap around it, so any saved number gives a valid choice.
+ */
+using UnityEngine;
+
+public class ColorStorage : MonoBehaviour
+{
+   public Color[] palette;
+   public Texture2D[] sails;
+   
+   static string[] colorParts = {"Hull", "Decal", "Detail"};
+   
+   public void SetColors(int[] colors)
+   {
+      for(int i = 0; i < colorParts.Length; i++)
+      {
+         Transform part = transform.FindChild(colorParts[i]);
+         if(part && palette != null && palette.Length > 0)
+            part.renderer.material.color = palette[Wrap(colors[i], palette.Length)];
+      }
+      
+      Transform sail = transform.FindChild("Sail");
+      if(sail && sails != null && sails.Length > 0)
+         sail.renderer.material.mainTexture = sails[Wrap(colors[3], sails.Length)];
+   }
+   
+   static int Wrap(int index, int length)
+   {
+      return ((index % length) + length) % length;
+   }
+}
