@@ -93,7 +93,7 @@ public static class Program
 
    static string Describe(GameObject g)
    {
-      string s = g.name + " [" + g.tag + "] at " + g.transform.position + " facing " + g.transform.rotation.eulerAngles.y.ToString("f0");
+      string s = g.name + " [" + g.tag + "] at " + g.transform.position + " facing " + ((Mathf.Atan2(g.transform.forward.x, g.transform.forward.z) * Mathf.Rad2Deg + 360) % 360).ToString("f0");
       if(g.renderer) s += " color " + g.renderer.material.color;
       if(g.GetComponent<TextMesh>()) s += " text \"" + g.GetComponent<TextMesh>().text + "\"";
       if(g.GetComponent<GUIText>()) s += " text \"" + g.GetComponent<GUIText>().text + "\"";
@@ -102,7 +102,7 @@ public static class Program
       if(audio) s += (audio.isPlaying ? " playing" : " paused") + " volume " + audio.volume.ToString("f2");
       if(g.GetComponent<AudioListener>()) s += " listener " + (g.GetComponent<AudioListener>().enabled ? "on" : "off");
       foreach(Transform child in Enumerable.Range(0, g.transform.childCount).Select(i => g.transform.GetChild(i)))
-         if(child.renderer) s += " " + child.name + " " + child.renderer.material.color + (child.renderer.material.mainTexture ? " " + child.renderer.material.mainTexture.name : "");
+         if(child.renderer) s += " " + child.gameObject.name + " " + child.renderer.material.color + (child.renderer.material.mainTexture ? " " + child.renderer.material.mainTexture.name : "");
       return s;
    }
 }

@@ -11,6 +11,9 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
+// The tests run whole game processes that answer each other in time: one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 public sealed class Peer : IDisposable
 {
    readonly Process process;

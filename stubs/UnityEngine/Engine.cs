@@ -44,7 +44,6 @@ namespace UnityEngine
          else pendingLevel = index;
       }
       internal static int LevelIndex(string name) { return levels.FindIndex(l => l.Key == name); }
-      internal static string LevelName(int index) { return index >= 0 && index < levels.Count ? levels[index].Key : ""; }
 
       static void Load(int index)
       {
@@ -145,12 +144,11 @@ namespace UnityEngine
       public static int frameCount;
    }
 
-   public enum RuntimePlatform { OSXPlayer, WindowsPlayer, LinuxPlayer, OSXWebPlayer, WindowsWebPlayer }
+   public enum RuntimePlatform { LinuxPlayer, OSXWebPlayer, WindowsWebPlayer }
 
    public static class Application
    {
       public static int loadedLevel;
-      public static string loadedLevelName { get { return Engine.LevelName(loadedLevel); } }
       public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
       public static int targetFrameRate = -1;
       public static void LoadLevel(string name) { Engine.RequestLevel(Engine.LevelIndex(name)); }
@@ -159,7 +157,7 @@ namespace UnityEngine
       public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
    }
 
-   public enum KeyCode { None, Tab, Return, Space, Escape }
+   public enum KeyCode { Tab, Return }
 
    public static class Input
    {
@@ -173,10 +171,8 @@ namespace UnityEngine
       internal static void EndFrame() { pressed.Clear(); released.Clear(); }
 
       public static bool GetButton(string name) { return held.Contains(name); }
-      public static bool GetButtonDown(string name) { return pressed.Contains(name); }
       public static bool GetButtonUp(string name) { return released.Contains(name); }
       public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key.ToString()); }
-      public static bool GetKey(KeyCode key) { return held.Contains(key.ToString()); }
    }
 
    public struct Resolution
@@ -204,7 +200,6 @@ namespace UnityEngine
          height = h;
          fullScreen = full;
       }
-      public static void SetResolution(int w, int h, bool full) { SetResolution(w, h, full, 60); }
    }
 
    /// <summary>Kept in a file (one key, tab, value a line) so that values survive a restart.</summary>
@@ -235,7 +230,6 @@ namespace UnityEngine
          File.WriteAllLines(path, values.Select(kv => kv.Key + "\t" + kv.Value));
       }
 
-      public static bool HasKey(string key) { return Values().ContainsKey(key); }
       public static int GetInt(string key, int defaultValue)
       {
          string v;

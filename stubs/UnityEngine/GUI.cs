@@ -36,7 +36,7 @@ namespace UnityEngine
    public class GUIStyle
    {
       public string name = "";
-      public float fixedHeight, fixedWidth;
+      public float fixedHeight;
       public static GUIStyle none { get { return new GUIStyle { name = "none" }; } }
       public static implicit operator GUIStyle(string name) { return new GUIStyle { name = name }; }
       public float CalcHeight(GUIContent content, float width) { return fixedHeight > 0 ? fixedHeight : 20; }
@@ -54,7 +54,8 @@ namespace UnityEngine
          public int number;
          public string kind, text;
          public Rect? rect;
-         public override string ToString() { return "#" + number + " " + kind + " \"" + text + "\"" + (rect.HasValue ? " " + rect.Value : ""); }
+         public Color? tint;
+         public override string ToString() { return "#" + number + " " + kind + " \"" + text + "\"" + (rect.HasValue ? " " + rect.Value : "") + (tint.HasValue ? " " + tint : ""); }
       }
 
       public delegate void WindowFunction(int id);
@@ -78,7 +79,8 @@ namespace UnityEngine
 
       internal static void Passes(MonoBehaviour[] behaviours)
       {
-         Vector2 mouse = target >= 0 && target < Recorded.Count && Recorded[target].rect.HasValue ? Recorded[target].rect.Value.center : Vector2.zero;
+         Control clicked = Recorded.FirstOrDefault(c => c.number == target);
+         Vector2 mouse = clicked != null && clicked.rect.HasValue ? clicked.rect.Value.center : Vector2.zero;
          if(press) Pass(behaviours, EventType.MouseDown, mouse);
          if(release) Pass(behaviours, EventType.MouseUp, mouse);
          record = new List<Control>();
@@ -104,7 +106,7 @@ namespace UnityEngine
       {
          int n = count++;
          if(Event.current.type == EventType.Repaint && kind != "Control")
-            record.Add(new Control { number = n, kind = kind, text = text, rect = rect });
+            record.Add(new Control { number = n, kind = kind, text = text, rect = rect, tint = contentColor.Equals(Color.white) ? null : contentColor });
          return n;
       }
       internal static bool Clicked(int n) { return n == target && Event.current.type == EventType.MouseUp; }
@@ -118,7 +120,6 @@ namespace UnityEngine
 
       public static void Label(Rect r, string text) { Add("Label", text, r); }
       public static void Label(Rect r, string text, GUIStyle style) { Add("Label", text, r); }
-      public static void Box(Rect r, string text) { Add("Box", text, r); }
       public static void Box(Rect r, string text, GUIStyle style) { Add("Box", text, r); }
       public static void DrawTexture(Rect r, Texture t) { Add("Image", Name(t), r); }
       public static bool Button(Rect r, string text) { return Clicked(Add("Button", text, r)); }

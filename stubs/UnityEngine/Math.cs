@@ -16,8 +16,6 @@ namespace UnityEngine
       public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
       public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
       public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-      public static float MoveTowards(float a, float b, float d) { return Math.Abs(b - a) <= d ? b : a + Math.Sign(b - a) * d; }
-      public static float Abs(float v) { return Math.Abs(v); }
       public static float Min(float a, float b) { return Math.Min(a, b); }
       public static float Max(float a, float b) { return Math.Max(a, b); }
       public static int Min(int a, int b) { return Math.Min(a, b); }
@@ -58,13 +56,6 @@ namespace UnityEngine
       public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
       public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
       public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-      public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
-      public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d)
-      {
-         Vector3 diff = b - a;
-         float m = diff.magnitude;
-         return m <= d || m == 0 ? b : a + diff / m * d;
-      }
       public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
       public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
       public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -73,8 +64,6 @@ namespace UnityEngine
       public static Vector3 operator /(Vector3 a, float f) { return new Vector3(a.x / f, a.y / f, a.z / f); }
       public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
       public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-      public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-      public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
       public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
       public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
       public override string ToString() { return "(" + x.ToString("f1") + ", " + y.ToString("f1") + ", " + z.ToString("f1") + ")"; }
@@ -94,18 +83,6 @@ namespace UnityEngine
       // Unity's order: about z, then x, then y.
       public static Quaternion Euler(float x, float y, float z) { return Axis(Vector3.up, y) * Axis(Vector3.right, x) * Axis(Vector3.forward, z); }
       public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
-      public Vector3 eulerAngles
-      {
-         get
-         {
-            Vector3 f = this * Vector3.forward, u = this * Vector3.up;
-            float pitch = (float)Math.Asin(Mathf.Clamp(-f.y, -1, 1)) * Mathf.Rad2Deg;
-            float yaw = Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg;
-            Vector3 upNoRoll = Euler(pitch, yaw, 0) * Vector3.up;
-            float roll = Mathf.Atan2(Vector3.Dot(Vector3.Cross(upNoRoll, u), f), Vector3.Dot(upNoRoll, u)) * Mathf.Rad2Deg;
-            return new Vector3((pitch + 360) % 360, (yaw + 360) % 360, (roll + 360) % 360);
-         }
-      }
       public static Quaternion LookRotation(Vector3 forward)
       {
          Vector3 f = forward.normalized;
@@ -146,7 +123,6 @@ namespace UnityEngine
          Vector3 t = Vector3.Cross(u, v) * 2;
          return v + t * q.w + Vector3.Cross(u, t);
       }
-      public override string ToString() { return eulerAngles.ToString(); }
    }
 
    public struct Matrix4x4
@@ -163,7 +139,6 @@ namespace UnityEngine
       public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
       public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
       public bool Contains(Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
-      public bool Contains(Vector3 p) { return Contains((Vector2)p); }
       public override string ToString() { return "(" + x.ToString("0.#") + ", " + y.ToString("0.#") + ", " + width.ToString("0.#") + ", " + height.ToString("0.#") + ")"; }
    }
 
@@ -178,7 +153,6 @@ namespace UnityEngine
       public static Color green { get { return new Color(0, 1, 0); } }
       public static Color blue { get { return new Color(0, 0, 1); } }
       public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
-      public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
       public override string ToString() { return "RGBA(" + r.ToString("f2") + ", " + g.ToString("f2") + ", " + b.ToString("f2") + ", " + a.ToString("f2") + ")"; }
    }
 

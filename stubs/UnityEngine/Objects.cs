@@ -57,11 +57,6 @@ namespace UnityEngine
             if(o is GameObject) Engine.AddToScene((GameObject)o);
          return original is GameObject ? copy : map[original] as Object;
       }
-      public static Object Instantiate(Object original)
-      {
-         Transform t = (original as GameObject ?? ((Component)original).gameObject).transform;
-         return Instantiate(original, t.position, t.rotation);
-      }
 
       static GameObject Copy(GameObject source, Transform parent, Dictionary<object, object> map)
       {
@@ -139,8 +134,6 @@ namespace UnityEngine
       public AudioSource audio { get { return GetComponent<AudioSource>(); } }
       public GUIText guiText { get { return GetComponent<GUIText>(); } }
       public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-      public new string name { get { return gameObject.name; } set { gameObject.name = value; } }
-      public string tag { get { return gameObject.tag; } }
       internal virtual void Awake() { }
       internal virtual Component Clone() { return (Component)MemberwiseClone(); }
    }
@@ -163,8 +156,6 @@ namespace UnityEngine
          set { localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value; }
       }
       public Vector3 forward { get { return rotation * Vector3.forward; } }
-      public Vector3 right { get { return rotation * Vector3.right; } }
-      public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
       public int childCount { get { return children.Count; } }
       public Transform GetChild(int i) { return children[i]; }
 
@@ -176,11 +167,8 @@ namespace UnityEngine
       }
       internal Transform Root() { return parent == null ? this : parent.Root(); }
       public Transform FindChild(string n) { return children.FirstOrDefault(c => c.gameObject.name == n); }
-      public Transform Find(string n) { return FindChild(n); }
       public void Translate(Vector3 v) { position += rotation * v; }
       public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-      public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-      public void LookAt(Vector3 p) { rotation = Quaternion.LookRotation(p - position); }
    }
 
    public class Behaviour : Component
@@ -196,10 +184,9 @@ namespace UnityEngine
 
       public static void print(object message) { Debug.Log(message); }
 
-      public Coroutine StartCoroutine(IEnumerator routine)
+      public void StartCoroutine(IEnumerator routine)
       {
          if(Engine.Step(routine)) coroutines.Add(new KeyValuePair<IEnumerator, int>(routine, Time.frameCount));
-         return new Coroutine();
       }
 
       internal override Component Clone()
@@ -219,8 +206,6 @@ namespace UnityEngine
          return true;
       }
    }
-
-   public class Coroutine { }
 
    [AttributeUsage(AttributeTargets.Method)] public class RPC : Attribute { }
    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
@@ -279,7 +264,6 @@ namespace UnityEngine
       {
          get { GameObject g = GameObject.FindWithTag("MainCamera"); return g ? g.GetComponent<Camera>() : null; }
       }
-      public static Camera main { get { return mainCamera; } }
       float aspect { get { return (float)Screen.width / Screen.height; } }
 
       public Vector3 WorldToViewportPoint(Vector3 p)
