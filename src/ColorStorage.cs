@@ -16,14 +16,9 @@ public class ColorStorage : MonoBehaviour
    {
       for(int i = 0; i < colorParts.Length; i++)
       {
-         Transform part = transform.FindChild(colorParts[i]);
-         if(part && palette != null && palette.Length > 0)
-            part.renderer.material.color = palette[Wrap(colors[i], palette.Length)];
+         transform.FindChild(colorParts[i]).renderer.material.color = palette[Wrap(colors[i], palette.Length)];
       }
-      
-      Transform sail = transform.FindChild("Sail");
-      if(sail && sails != null && sails.Length > 0)
-         sail.renderer.material.mainTexture = sails[Wrap(colors[3], sails.Length)];
+      transform.FindChild("Sail").renderer.material.mainTexture = sails[Wrap(colors[3], sails.Length)];
    }
    
    static int Wrap(int index, int length)

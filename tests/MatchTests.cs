@@ -65,10 +65,10 @@ public class Match : IDisposable
             b.Do("type " + b.Number("TextField", "") + " ahoy", "down Return", "up Return");
             Peer.Run(0.5f, a, b, c);
             chatA = a.Do("show");
-            b.Do("click " + b.Number("Button", "", 1));
+            leftB = b.Do("click " + b.Number("Button", "", 1));
             Peer.Run(0.5f, a, b, c);
             leftA = a.Do("objects", "show");
-            leftB = b.Do("show");
+            leftB += b.Do("show");
             a.Do("click " + a.Number("Button", "", 1));
             Peer.Run(0.5f, a, c);
             stopped = c.Do("show");
@@ -170,6 +170,7 @@ public class MatchTests : IClassFixture<Match>
    [Fact]
    public void LeavingGoesToMenuAndOthersSeeIt()
    {
+      Assert.Contains("Successfully diconnected from the server", m.leftB);
       Assert.Contains("Button \"Join Game\"", m.leftB);
       Assert.Contains("Bob has left the game.", m.leftA);
       Assert.DoesNotContain("text \"Bob\"", m.leftA);

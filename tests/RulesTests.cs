@@ -53,6 +53,27 @@ public class RulesTests
       Assert.Equal(MouseClickState.DoubleLeftClick, catcher.Check());
    }
 
+   class ScoresProbe : MonoBehaviour
+   {
+      public NetworkManager manager;
+      void OnGUI() { new ScoresInterface { debug = true }.Draw(manager); }
+   }
+
+   [Fact]
+   public void DebugScoresRepeatTheFirstPlayerInTwoColumns()
+   {
+      GameObject g = new GameObject("NetworkPrefab");
+      g.AddComponent<NetworkView>();
+      NetworkManager manager = g.AddComponent<NetworkManager>();
+      Engine.Frame();
+      manager.connectedPlayers.Add(new PlayerClass("Ann") { kills = 2 });
+      g.AddComponent<ScoresProbe>().manager = manager;
+      Engine.Frame();
+      Assert.Equal(90, GUI.Recorded.Count);
+      Assert.Equal("Label \"30. Ann\" (384, 448, 128, 24)", GUI.Recorded[87].ToString().Substring(4));
+      Assert.Equal("Label \"Kills: 2\" (192, 448, 64, 24)", GUI.Recorded[85].ToString().Substring(4));
+   }
+
    [Fact]
    public void GameModeFollowsTheMenusChoice()
    {
