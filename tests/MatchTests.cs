@@ -157,7 +157,8 @@ public class MatchTests : IClassFixture<Match>
       Assert.Contains("Joining in", m.killB);
       Assert.Contains("1. Alice", m.scores);
       Assert.Contains("Kills: 1", m.scores);
-      Assert.Contains("killer=Alice\tvictim=Bob\tgameID=1\tdistance=", m.stats);
+      Assert.StartsWith("killer=Alice\tvictim=Bob\tgameID=1\tdistance=", m.stats);
+      Assert.Single(m.stats.Trim().Split('\n'));
       Assert.Contains("killerShip=1\tvictimShip=1", m.stats);
    }
 

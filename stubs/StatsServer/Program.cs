@@ -44,6 +44,8 @@ public static class StatsServer
                answer = "not found";
                break;
          }
+         // One request a connection: a client never re-sends a kill on a connection closed under it.
+         context.Response.KeepAlive = false;
          byte[] data = Encoding.UTF8.GetBytes(answer);
          context.Response.OutputStream.Write(data, 0, data.Length);
          context.Response.Close();
