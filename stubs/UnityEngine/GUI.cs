@@ -10,8 +10,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-   public enum EventType { MouseDown, MouseUp, Repaint, Layout }
-   public enum FocusType { Passive, Keyboard }
+   public enum EventType { MouseDown, MouseUp, Repaint }
+   public enum FocusType { Passive }
 
    public class Event
    {

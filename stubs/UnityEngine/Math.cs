@@ -32,7 +32,6 @@ namespace UnityEngine
       public float x, y;
       public Vector2(float x, float y) { this.x = x; this.y = y; }
       public static Vector2 zero { get { return new Vector2(0, 0); } }
-      public override string ToString() { return "(" + x.ToString("f1") + ", " + y.ToString("f1") + ")"; }
    }
 
    public struct Vector4
