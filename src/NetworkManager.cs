@@ -308,7 +308,10 @@ public class NetworkManager : MonoBehaviour
 		PlayerClass playerClass = GetPlayerByNetworkPlayer(networkPlayer);
 		
 		if(playerClass == null)
+		{
 			Debug.LogError("Trying to create a ship without PlayerClass");
+			return;
+		}
 		
 		//Apply where we want to spawn
 		GameObject player = null;
@@ -403,8 +406,11 @@ public class NetworkManager : MonoBehaviour
 	private void BroadCastTargetMovement (Vector3 target, NetworkPlayer networkPlayer)
 	{
 		PlayerClass playerClass = GetPlayerByNetworkPlayer(networkPlayer);
-		playerClass.lastTarget = target;
-		playerClass.SetMovementTarget(target);
+		if(playerClass != null)
+		{
+			playerClass.lastTarget = target;
+			playerClass.SetMovementTarget(target);
+		}
 	}
 	
 	[RPC]

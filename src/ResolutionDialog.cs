@@ -25,9 +25,10 @@ public class ResolutionDialog : MonoBehaviour
    void Start()
    {
       resolutions = Screen.resolutions;
-      // -1 marks no saved choice, which falls back to the last entry of Screen.resolutions.
+      // -1 marks no saved choice, which falls back to the last entry of Screen.resolutions, as does
+      // an index saved on a display with more resolutions than this one.
       selected = PlayerPrefs.GetInt("SelectedResolution", -1);
-      if(selected == -1)
+      if(selected == -1 || selected >= resolutions.Length)
          selected = resolutions.Length - 1;
       
       // if not playing in the web player

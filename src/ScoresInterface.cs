@@ -23,7 +23,7 @@ public class ScoresInterface
 
         GUILayout.BeginVertical();
 
-        if (debug)
+        if (debug && manager.connectedPlayers.Count > 0)
         {
             for (int i = 0; i < 30; i++)
             {
@@ -55,6 +55,7 @@ public class ScoresInterface
         }
         else
         {
+            Color oldColor = GUI.contentColor;
             for (int i = 0; i < manager.connectedPlayers.Count; i++)
             {
                 PlayerClass player = manager.connectedPlayers[i];
@@ -87,6 +88,7 @@ public class ScoresInterface
                     GUI.Label(deathRect, "Deaths: " + player.deaths, scoreLabel);
                 }
             }
+            GUI.contentColor = oldColor;
         }
 
         GUILayout.EndVertical();

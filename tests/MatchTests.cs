@@ -123,8 +123,10 @@ public class MatchTests : IClassFixture<Match>
    }
 
    [Fact]
-   public void SprintEmptiesTheSprintBar()
+   public void SprintEmptiesTheSprintBarAndMinimapShowsShipsAndIslands()
    {
+      Assert.Matches("Image \"enemy\" \\(.+, 11.8, 11.8\\)", m.sprinted);
+      Assert.Matches("Image \"island\" \\(.+, 11.8, 11.8\\)", m.sprinted);
       string[] bars = Array.FindAll(m.sprinted.Split('\n'), l => l.Contains("Image \"bar\""));
       Assert.EndsWith("(0, 0, 24, 90)", bars[0].Trim());
       Assert.InRange(float.Parse(bars[1].Split(", ")[3].TrimEnd(')', '\r')), 0, 45);

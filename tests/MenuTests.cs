@@ -38,6 +38,9 @@ public class MenuTests
       }
       using(Peer p = new Peer(folder, "p", args: "webplayer"))
          Assert.Contains("Toggle \"800 x 600 [x]\"", p.Do("show"));
+      File.WriteAllText(Path.Combine(folder, "p.prefs"), "SelectedResolution\t9\n");
+      using(Peer p = new Peer(folder, "p", args: "webplayer"))
+         Assert.Contains("Button \"Join Game\"", p.Do("click Play in Full screen", "wait 0.1", "show"));
    }
 
    [Fact]
