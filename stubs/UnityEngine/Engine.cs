@@ -183,7 +183,6 @@ namespace UnityEngine
    public static class Screen
    {
       public static int width = 1024, height = 768;
-      public static bool fullScreen;
       public static Resolution[] resolutions
       {
          get
@@ -198,7 +197,6 @@ namespace UnityEngine
       {
          width = w;
          height = h;
-         fullScreen = full;
       }
    }
 

@@ -168,7 +168,7 @@ namespace UnityEngine
       public static void Label(string text) { GUI.Add("Label", text, null); }
       public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(GUI.Add("Button", text, null)); }
       public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Button(text); }
-      public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Typed(GUI.Add("TextField", text, null), text, 0); }
+      public static string TextField(string text, params GUILayoutOption[] options) { return TextField(text, 0, options); }
       public static string TextField(string text, int max, params GUILayoutOption[] options) { return GUI.Typed(GUI.Add("TextField", text, null), text, max); }
       public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
       {

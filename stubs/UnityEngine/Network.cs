@@ -102,9 +102,7 @@ namespace UnityEngine
       public static bool isClient { get { return peerType == NetworkPeerType.Client; } }
       public static bool useNat;
       public static bool isMessageQueueRunning = true;
-      public static int levelPrefix;
       internal static int maxConnections, port;
-      static Dictionary<int, bool> sending = new Dictionary<int, bool>();
 
       static ConcurrentQueue<Action> inbox = new ConcurrentQueue<Action>();
       static TcpListener listener;
@@ -116,8 +114,9 @@ namespace UnityEngine
       internal static int ConnectedPlayers { get { return clients.Count(c => c.id > 0) + 1; } }
 
       public static bool HavePublicAddress() { return false; }
-      public static void SetSendingEnabled(int group, bool enabled) { sending[group] = enabled; }
-      public static void SetLevelPrefix(int prefix) { levelPrefix = prefix; }
+      // Not needed here: a level loads within one frame, and scene view ids differ from level to level.
+      public static void SetSendingEnabled(int group, bool enabled) { }
+      public static void SetLevelPrefix(int prefix) { }
 
       public static NetworkConnectionError InitializeServer(int connections, int listenPort)
       {
@@ -195,11 +194,7 @@ namespace UnityEngine
          {
             server.closing = true;
             server.Write(new byte[] { Bye });
-            server.tcp.Close();
-            server = null;
-            peerType = NetworkPeerType.Disconnected;
-            player = new NetworkPlayer(-1);
-            Engine.Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
+            Lost(NetworkDisconnection.Disconnected);
          }
          peerType = NetworkPeerType.Disconnected;
          player = new NetworkPlayer(-1);
