@@ -11,12 +11,12 @@ public class FacebookLink : MonoBehaviour
 	}
 	private void Update()
 	{
-		if (base.guiTexture.pixelInset.y > 0f)
+		if (guiTexture.pixelInset.y > 0f)
 		{
-			Rect pixelInset = base.guiTexture.pixelInset;
+			Rect pixelInset = guiTexture.pixelInset;
 			// It moves 100 pixels per second, whatever the frame rate.
 			pixelInset.y -= Time.deltaTime * 100f;
-			base.guiTexture.pixelInset = pixelInset;
+			guiTexture.pixelInset = pixelInset;
 		}
 	}
 	private void OnMouseDown()

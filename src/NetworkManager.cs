@@ -316,7 +316,7 @@ public class NetworkManager : MonoBehaviour
 		//Apply where we want to spawn
 		GameObject player = null;
 		
-		player = GameObject.Instantiate(shipPrefabs[(int)playerClass.selectedShip],
+		player = GameObject.Instantiate(shipPrefabs[playerClass.selectedShip],
                     spawnPosition,
 					Quaternion.identity) as GameObject;
 		

@@ -10,11 +10,11 @@ public class Popup
 	public static bool List(Rect position, ref bool showList, ref int listEntry, string buttonContent, string[] listContent, GUIStyle listStyle)
 	{
 		// The strings become the skin's button and box styles.
-		return Popup.List(position, ref showList, ref listEntry, buttonContent, listContent, "button", "box", listStyle);
+		return List(position, ref showList, ref listEntry, buttonContent, listContent, "button", "box", listStyle);
 	}
 	public static bool List(Rect position, ref bool showList, ref int listEntry, string buttonContent, string[] listContent, GUIStyle buttonStyle, GUIStyle boxStyle, GUIStyle listStyle)
 	{
-		int controlID = GUIUtility.GetControlID(Popup.popupListHash, FocusType.Passive);
+		int controlID = GUIUtility.GetControlID(popupListHash, FocusType.Passive);
 		bool flag = false;
 		switch (Event.current.GetTypeForControl(controlID))
 		{
@@ -38,7 +38,7 @@ public class Popup
 		if (showList)
 		{
 			// Four entries 20 px tall give a list 80 px high.
-			Rect position2 = new Rect(position.x, position.y, position.width, (float)listContent.Length * listStyle.CalcHeight(new GUIContent(listContent[0]), 1f));
+			Rect position2 = new Rect(position.x, position.y, position.width, listContent.Length * listStyle.CalcHeight(new GUIContent(listContent[0]), 1f));
 			GUI.Box(position2, "", boxStyle);
 			listEntry = GUI.SelectionGrid(position2, listEntry, listContent, 1, listStyle);
 		}
