@@ -15,7 +15,7 @@ public class Popup
 	public static bool List(Rect position, ref bool showList, ref int listEntry, string buttonContent, string[] listContent, GUIStyle buttonStyle, GUIStyle boxStyle, GUIStyle listStyle)
 	{
 		int controlID = GUIUtility.GetControlID(popupListHash, FocusType.Passive);
-		bool flag = false;
+		bool done = false;
 		switch (Event.current.GetTypeForControl(controlID))
 		{
 		case EventType.MouseDown:
@@ -30,7 +30,7 @@ public class Popup
 			// Any mouse-up while the list is open reports a choice and closes the list.
 			if (showList)
 			{
-				flag = true;
+				done = true;
 			}
 			break;
 		}
@@ -38,15 +38,15 @@ public class Popup
 		if (showList)
 		{
 			// Four entries 20 px tall give a list 80 px high.
-			Rect position2 = new Rect(position.x, position.y, position.width, listContent.Length * listStyle.CalcHeight(new GUIContent(listContent[0]), 1f));
-			GUI.Box(position2, "", boxStyle);
-			listEntry = GUI.SelectionGrid(position2, listEntry, listContent, 1, listStyle);
+			Rect listRect = new Rect(position.x, position.y, position.width, listContent.Length * listStyle.CalcHeight(new GUIContent(listContent[0]), 1f));
+			GUI.Box(listRect, "", boxStyle);
+			listEntry = GUI.SelectionGrid(listRect, listEntry, listContent, 1, listStyle);
 		}
 		// The list closes only after the grid is drawn, so the grid still handles this mouse-up.
-		if (flag)
+		if (done)
 		{
 			showList = false;
 		}
-		return flag;
+		return done;
 	}
 }
