@@ -314,9 +314,7 @@ public class NetworkManager : MonoBehaviour
 		}
 		
 		//Apply where we want to spawn
-		GameObject player = null;
-		
-		player = GameObject.Instantiate(shipPrefabs[playerClass.selectedShip],
+		GameObject player = GameObject.Instantiate(shipPrefabs[playerClass.selectedShip],
                     spawnPosition,
 					Quaternion.identity) as GameObject;
 		
@@ -335,7 +333,7 @@ public class NetworkManager : MonoBehaviour
 		nameT.playerName = playerClass.playerName;
 		
 		//Update name tag
-		nameT.target = player.transform.FindChild("NameTagPosition").transform;
+		nameT.target = player.transform.FindChild("NameTagPosition");
 
 		// Set Team Color for name tage, only if we are in team death match, if not then nameTag will have its white color, no info about teams
 		if (gameMode == GameMode.TeamDeathMatch) {
@@ -387,9 +385,8 @@ public class NetworkManager : MonoBehaviour
 	    player.GetComponent<ColorStorage>().SetColors(colors);
 		
 		// Start moving towards the spawn position, then ask the server for the transform
-		Vector3 target = spawnPosition;
-		playerClass.SetMovementTarget(target);
-		playerClass.lastTarget = target;
+		playerClass.SetMovementTarget(spawnPosition);
+		playerClass.lastTarget = spawnPosition;
 
         networkView.RPC("AskTransform", RPCMode.Server, Network.player, playerClass.networkViewID);
 	}		
