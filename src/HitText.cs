@@ -32,8 +32,8 @@ public class HitText : MonoBehaviour
       Color color = renderer.material.color;
       // Alpha is 1 - (t / fadeOutTime)^5, staying nearly opaque and dropping late: with fadeOutTime
       // 1, t = 0.5 gives 0.97 and t = 0.9 gives 0.41; it reaches 0 as the text is destroyed.
-      float lerpTime = Mathf.Pow(currentTime / fadeOutTime, 5);
-      color.a = 1 - (lerpTime);
+      float fade = Mathf.Pow(currentTime / fadeOutTime, 5);
+      color.a = 1 - fade;
       transform.Translate(Vector3.up * Time.deltaTime * speed);
       renderer.material.color = color;
       // Copying the camera's rotation keeps the text facing the viewer.

@@ -164,9 +164,9 @@ public class NetworkMasterGUI : MonoBehaviour
 
 	void FramesPerSecond ()
 	{
-		float fourDecimalFPS = fpsCounter.GetFPS();
+		float currentFPS = fpsCounter.GetFPS();
 		
 		// Two decimals, e.g. 59.8731 shows "FPS: 59.87".
-		GUILayout.Label ("FPS: " + fourDecimalFPS.ToString("f2"));
+		GUILayout.Label ("FPS: " + currentFPS.ToString("f2"));
 	}
 }
