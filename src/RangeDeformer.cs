@@ -1,5 +1,5 @@
 /*
- * Clamps a distance to at least 10 and at most a cap set by range and dot.
+ * Clamps a distance to at least min and at most a cap set by range and dot.
  */
 using UnityEngine;
 
@@ -11,6 +11,6 @@ public class RangeDeformer
 	public float DeformDistance(float dis, float min, float range, float dot)
 	{
 		// With range 10 and dot 1 the cap is 9 + 5 = 14, so a distance of 20 becomes 14.
-		return Mathf.Clamp(dis, 10f, forwardMultiplier * range + baseMultiplier * range * dot);
+		return Mathf.Clamp(dis, min, forwardMultiplier * range + baseMultiplier * range * dot);
 	}
 }
