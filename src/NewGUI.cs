@@ -108,7 +108,7 @@ public class NewGUI : MonoBehaviour
                   infoMessage = "";
                }
             
-            GUILayout.EndVertical();
+            GUILayout.EndHorizontal();
             
             GUI.EndGroup();
             
