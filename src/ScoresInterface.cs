@@ -12,11 +12,6 @@ public class ScoresInterface
 
     public GUIStyle scoreLabel;
 
-    public ScoresInterface()
-    {
-
-    }
-
     public void Draw(NetworkManager manager)
     {
         GUI.BeginGroup(position, background);
